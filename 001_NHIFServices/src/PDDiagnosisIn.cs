@@ -1,0 +1,11 @@
+using NHIFServices;
+
+namespace NHIFServices {
+    public class PDDiagnosisIn {
+
+        public string egn;
+        public string date;
+
+    }
+
+}

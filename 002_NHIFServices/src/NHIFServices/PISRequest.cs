@@ -1,0 +1,9 @@
+using System.Xml;
+namespace NHIFServices
+{
+    public interface PISRequest
+    {
+        XmlDocument GetRequest();
+        string SOAPAction { get; }
+    }
+}

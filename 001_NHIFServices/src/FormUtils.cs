@@ -19,9 +19,10 @@ namespace NHIFServices
                 if (FormUtils._defaultFormIcon == null)
                 {
                  
-                    FormUtils._defaultFormIcon =
-                    (Icon)typeof(Form).GetProperty("DefaultIcon",
-                    BindingFlags.NonPublic | BindingFlags.Static).GetValue(null, null);
+                    PropertyInfo defaultIcon = typeof(Form).GetProperty("DefaultIcon",
+                    BindingFlags.NonPublic | BindingFlags.Static);
+                    // Mono's Form has no such property
+                    FormUtils._defaultFormIcon = defaultIcon != null ? (Icon)defaultIcon.GetValue(null, null) : SystemIcons.Application;
 
                 }
                 return FormUtils._defaultFormIcon;

@@ -29,7 +29,7 @@ namespace NHIFServices
             SOAPDriver driver = new SOAPDriver(new PDDiagnosisRequest(request.egn, request.date),
                                                  null,
                                                  Program.Cert,
-                                                 false);
+                                                 Program.Settings.Model.Test == 1);
             
             XmlDocument result = driver.Execute();
             XmlNamespaceManager ns = new XmlNamespaceManager(result.NameTable);

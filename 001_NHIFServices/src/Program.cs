@@ -221,8 +221,9 @@ namespace NHIFServices
         {
             Arguments = string.Join(" ", args);
             
-            Options opts = new Options();
-            if (CommandLine.Parser.Default.ParseArguments(args, opts))
+            var parserResult = CommandLine.Parser.Default.ParseArguments<Options>(args);
+            Options opts = (parserResult as CommandLine.Parsed<Options>)?.Value ?? new Options { LastParserState = parserResult };
+            if (parserResult.Tag == CommandLine.ParserResultType.Parsed)
             {
                 if (!IsAdministrator())
                 {

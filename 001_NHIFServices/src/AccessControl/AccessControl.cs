@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Security.Principal;
 using System.Security;
+using Sys = System.Security.AccessControl;
 
 namespace NHIFServices.AccessControl
 {
@@ -74,4 +76,104 @@ namespace NHIFServices.AccessControl
         public Int32 DomainIndex;
         public UInt32 Flags;
     };
+
+    [Flags]
+    public enum AceRights : uint
+    {
+        GenericAll = 0x10000000,
+        GenericExecute = 0x20000000,
+        GenericWrite = 0x40000000,
+        GenericRead = 0x80000000
+    }
+
+    internal enum SID_NAME_USE
+    {
+        SidTypeUser = 1,
+        SidTypeGroup,
+        SidTypeDomain,
+        SidTypeAlias,
+        SidTypeWellKnownGroup,
+        SidTypeDeletedAccount,
+        SidTypeInvalid,
+        SidTypeUnknown,
+        SidTypeComputer
+    }
+
+    internal struct LSA_UNICODE_STRING
+    {
+        public UInt16 Length;
+        public UInt16 MaximumLength;
+        public IntPtr Buffer;
+    };
+
+    public class SecurityIdentity
+    {
+        internal readonly SecurityIdentifier Sid;
+
+        internal SecurityIdentity(SecurityIdentifier sid)
+        {
+            Sid = sid;
+        }
+
+        public static SecurityIdentity SecurityIdentityFromName(string name)
+        {
+            return new SecurityIdentity((SecurityIdentifier)new NTAccount(name).Translate(typeof(SecurityIdentifier)));
+        }
+    }
+
+    public class AccessControlEntry
+    {
+        public AccessControlEntry(SecurityIdentity identity)
+        {
+            Identity = identity;
+        }
+
+        public SecurityIdentity Identity { get; private set; }
+        public AceType AceType { get; set; }
+        public AceRights Rights { get; set; }
+    }
+
+    public class AccessControlList : List<AccessControlEntry>
+    {
+    }
+
+    /// <summary>
+    /// A security descriptor with a DACL, read from and written as SDDL text.
+    /// </summary>
+    public class SecurityDescriptor
+    {
+        public AccessControlList DACL { get; set; }
+
+        public SecurityDescriptor()
+        {
+        }
+
+        internal SecurityDescriptor(string sddl)
+        {
+            DACL = new AccessControlList();
+            foreach (Sys.KnownAce ace in new Sys.RawSecurityDescriptor(sddl).DiscretionaryAcl)
+            {
+                DACL.Add(new AccessControlEntry(new SecurityIdentity(ace.SecurityIdentifier))
+                {
+                    AceType = (AceType)ace.AceType,
+                    Rights = (AceRights)ace.AccessMask
+                });
+            }
+        }
+
+        /// <summary>
+        /// The SDDL form, e.g. "D:(A;;GAGRGWGX;;;S-1-1-0)".
+        /// </summary>
+        public override string ToString()
+        {
+            Sys.RawAcl dacl = new Sys.RawAcl(Sys.GenericAcl.AclRevision, DACL.Count);
+            foreach (AccessControlEntry ace in DACL)
+            {
+                dacl.InsertAce(dacl.Count, new Sys.CommonAce(Sys.AceFlags.None, (Sys.AceQualifier)ace.AceType,
+                    unchecked((int)ace.Rights), ace.Identity.Sid, false, null));
+            }
+            return new Sys.RawSecurityDescriptor(Sys.ControlFlags.DiscretionaryAclPresent, null, null, null, dacl)
+                .GetSddlForm(Sys.AccessControlSections.Access);
+        }
+    }
 }

@@ -23,16 +23,14 @@ namespace NHIFServices.CmdLine
         [Option('r', "remote",  Required = true, HelpText = "Позволява отдалечена връзка.")]
         public int Remote { get; set; }
 
-        [Option('a', "admin", Required = false, HelpText = "Изисква админ права.", DefaultValue = 1)]
+        [Option('a', "admin", Required = false, HelpText = "Изисква админ права.", Default = 1)]
         public int Admin { get; set; }
 
-        [ParserState]
-        public IParserState LastParserState { get; set; }
+        public ParserResult<Options> LastParserState { get; set; }
 
-        [HelpOption]
         public string GetUsage()
         {
-            return HelpText.AutoBuild(this, (HelpText current) => HelpText.DefaultParsingErrorsHandler(this, current));
+            return HelpText.AutoBuild(LastParserState, (HelpText current) => HelpText.DefaultParsingErrorsHandler(LastParserState, current), e => e);
         }
     }
 }

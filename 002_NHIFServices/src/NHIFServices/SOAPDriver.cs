@@ -1,5 +1,6 @@
 using log4net;
 using System;
+using System.Configuration;
 using System.Net;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
@@ -12,7 +13,7 @@ namespace NHIFServices
     public class SOAPDriver
     {
         public static readonly ILog logger = LogManager.GetLogger(typeof(SOAPDriver));
-        private const string TEST_HOST = "203.0.113.10";
+        private static readonly string TEST_HOST = ConfigurationManager.AppSettings["TestHost"];
         private readonly PISRequest _pisRequest;
         private readonly FileDriver _fileDriver;
         private readonly X509Certificate2 _cert;

@@ -29,10 +29,37 @@ namespace NHIFServices.Tests
             return ns;
         }
 
-        private static PDDiagnosisResult Lookup(string json)
+        private string _url;
+
+        private PDDiagnosisResult Lookup(string json)
         {
-            Stream answer = TestEnv.PostJson("http://localhost:18081/api/PisNhif", json, "application/xml");
+            Stream answer = TestEnv.PostJson(_url + "/api/PisNhif", json, "application/xml");
             return (PDDiagnosisResult)new XmlSerializer(typeof(PDDiagnosisResult)).Deserialize(answer);
+        }
+
+        private HttpSelfHostServer OpenServer()
+        {
+            for (int tries = 1; ; tries++)
+            {
+                _url = "http://localhost:" + (18080 + tries);
+                // as Main sets it up
+                HttpSelfHostConfiguration config = new HttpSelfHostConfiguration(_url);
+                config.Routes.MapHttpRoute("API Default", "api/{controller}/{id}", new { id = RouteParameter.Optional });
+                config.Formatters.XmlFormatter.UseXmlSerializer = true;
+                if (Type.GetType("Mono.Runtime") != null) config.MaxConcurrentRequests = 4;
+                HttpSelfHostServer srv = new HttpSelfHostServer(config);
+                try
+                {
+                    srv.OpenAsync().Wait();
+                    return srv;
+                }
+                catch (AggregateException) when (tries < 3)
+                {
+                    // Mono's listener now and then isn't open yet when the self-host starts accepting on it;
+                    // the failed one keeps its port
+                    srv.Dispose();
+                }
+            }
         }
 
         [Fact]
@@ -40,17 +67,8 @@ namespace NHIFServices.Tests
         {
             Program.Settings.Model.Test = 1;
             Program.mainWindow = Program.mainWindow ?? new MainForm();
-            // as Main sets it up
-            HttpSelfHostConfiguration config = new HttpSelfHostConfiguration("http://localhost:18081");
-            config.Routes.MapHttpRoute("API Default", "api/{controller}/{id}", new { id = RouteParameter.Optional });
-            config.Formatters.XmlFormatter.UseXmlSerializer = true;
-            // Mono's self-host blocks a pool thread for each request it waits for (100 a core by default),
-            // which starves the PIS call's I/O; Windows doesn't need this
-            config.MaxConcurrentRequests = 4;
-            using (HttpSelfHostServer srv = new HttpSelfHostServer(config))
+            using (HttpSelfHostServer srv = OpenServer())
             {
-                srv.OpenAsync().Wait();
-
                 PDDiagnosisResult ill = Lookup("{\"egn\":\"7001011234\",\"date\":\"2020-01-01\"}");
                 Assert.Null(ill.error);
                 Assert.Equal("Иван Петров Иванов", ill.name);

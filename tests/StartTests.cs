@@ -11,8 +11,8 @@ namespace NHIFServices.Tests
     {
         private const string NULL_REQUEST = "ПАРАМЕТЪРЪТ НА ЗАЯВКАТА Е NULL!";
 
-        [Fact]
-        public void StartedProgramAnswersOnTheGivenPort()
+        /// <summary>Starts the built program, POSTs an empty request until it answers, and ends it.</summary>
+        private static string StartAndPost()
         {
             ProcessStartInfo start = new ProcessStartInfo("mono", string.Format("\"{0}\" -n 1234567890 -p 18080 -r 0 -t 1",
                 Path.Combine(TestEnv.Root, "bin", "Debug", "net48", "NHIFServices.exe"))) { UseShellExecute = false };
@@ -22,7 +22,7 @@ namespace NHIFServices.Tests
                 try
                 {
                     string answer = "";
-                    for (int tries = 0; tries < 60 && !answer.Contains(NULL_REQUEST); tries++, Thread.Sleep(500))
+                    for (int tries = 0; tries < 40 && answer == ""; tries++, Thread.Sleep(500))
                     {
                         try
                         {
@@ -33,13 +33,23 @@ namespace NHIFServices.Tests
                             // not listening yet
                         }
                     }
-                    Assert.Contains(NULL_REQUEST, answer);
+                    return answer;
                 }
                 finally
                 {
                     program.Kill();
+                    program.WaitForExit();
                 }
             }
+        }
+
+        [Fact]
+        public void StartedProgramAnswersOnTheGivenPort()
+        {
+            string answer = StartAndPost();
+            // Mono's self-host now and then fails to open (its listener isn't open yet when it starts accepting)
+            if (answer == "") answer = StartAndPost();
+            Assert.Contains(NULL_REQUEST, answer);
         }
 
         [Fact]

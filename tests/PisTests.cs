@@ -46,7 +46,9 @@ namespace NHIFServices.Tests
                 HttpSelfHostConfiguration config = new HttpSelfHostConfiguration(_url);
                 config.Routes.MapHttpRoute("API Default", "api/{controller}/{id}", new { id = RouteParameter.Optional });
                 config.Formatters.XmlFormatter.UseXmlSerializer = true;
-                if (Type.GetType("Mono.Runtime") != null) config.MaxConcurrentRequests = 4;
+                // Mono's self-host blocks a pool thread for each request it waits for (100 a core), which
+                // starves the PIS call's I/O here; not so on Windows, and no lookup passes Program.Cert under Mono
+                config.MaxConcurrentRequests = 4;
                 HttpSelfHostServer srv = new HttpSelfHostServer(config);
                 try
                 {

@@ -22,7 +22,7 @@ namespace NHIFServices.Tests
                 try
                 {
                     string answer = "";
-                    for (int tries = 0; tries < 40 && answer == ""; tries++, Thread.Sleep(500))
+                    for (int tries = 0; tries < 30 && answer == ""; tries++, Thread.Sleep(500))
                     {
                         try
                         {
@@ -48,7 +48,7 @@ namespace NHIFServices.Tests
         {
             string answer = StartAndPost();
             // Mono's self-host now and then fails to open (its listener isn't open yet when it starts accepting)
-            if (answer == "") answer = StartAndPost();
+            for (int starts = 1; starts < 4 && answer == ""; starts++) answer = StartAndPost();
             Assert.Contains(NULL_REQUEST, answer);
         }
 

@@ -43,7 +43,7 @@ namespace NHIFServices.Tests
         {
             return Task.Run(async () =>
             {
-                using (HttpClient client = new HttpClient())
+                using (HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) })
                 {
                     HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, url);
                     request.Content = new StringContent(json, Encoding.UTF8, "application/json");

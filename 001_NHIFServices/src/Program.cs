@@ -306,9 +306,6 @@ namespace NHIFServices
                     
                     // set XML as default output format
                     config.Formatters.XmlFormatter.UseXmlSerializer = true;
-                    // Mono's self-host blocks a pool thread for each request it waits for, so that
-                    // the requests themselves can starve; Windows' doesn't
-                    if (Type.GetType("Mono.Runtime") != null) config.MaxConcurrentRequests = 4;
 
                     mainWindow = new MainForm();
                     mainWindow.Text = APP_TITLE;

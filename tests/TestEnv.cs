@@ -27,15 +27,10 @@ namespace NHIFServices.Tests
             return dir;
         }
 
-        public static string Path2(params string[] parts)
-        {
-            return Path.Combine(Root, Path.Combine(parts));
-        }
-
         /// <summary>The certificate that the user would have picked in Program.Cert.</summary>
         public static X509Certificate2 ClientCert()
         {
-            return new X509Certificate2(Path2("stubs", "pis", "certs", "client.pfx"), "pis", X509KeyStorageFlags.Exportable);
+            return new X509Certificate2(Path.Combine(Root, "stubs", "pis", "certs", "client.pfx"), "pis", X509KeyStorageFlags.Exportable);
         }
 
         /// <summary>POSTs JSON; off the test's thread, where a form may have installed its synchronization context.</summary>
@@ -84,7 +79,7 @@ namespace NHIFServices.Tests
 
         public void Start()
         {
-            string pis = TestEnv.Path2("stubs", "pis");
+            string pis = Path.Combine(TestEnv.Root, "stubs", "pis");
             _stub = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" \"{1}\" pis \"{2}\" \"{3}\"",
                 Path.Combine(pis, "bin", "Debug", "net48", "PisStub.exe"), Path.Combine(pis, "certs", "server.pfx"),
                 Path.Combine(pis, "data.xml"), FilesDir)) { UseShellExecute = false });

@@ -227,7 +227,7 @@ namespace NHIFServices {
 
                 foreach (var c in model.PIN.AsEnumerable())
                 {
-                    PostMessage(txtHandle, 0x0102, VkKeyScan(c), 0);
+                    PostMessage(txtHandle, 0x0102, c, 0);
                 }
 
                 Thread.Sleep(1000);

@@ -236,6 +236,7 @@ namespace NHIFServices
                         proc.WindowStyle = ProcessWindowStyle.Normal;
                         Process.Start(proc);
                         Application.Exit();
+                        return;
 
                     }
                 }

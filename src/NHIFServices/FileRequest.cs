@@ -9,9 +9,9 @@ namespace NHIFServices
         private const string EGN_PARAM = @"<ns1:egn>{0}</ns1:egn>";
         private const string NUMBER_PARAM = @"<ns1:msp>{0}</ns1:msp>";
         private const string FILE_REQUEST = @"<?xml version=""1.0"" encoding=""UTF-8"" ?>
-                                <е:Envelope xmlns:е=""http://schemas.xmlsoap.org/soap/envelope/"">
-                                <е:Header/>
-                                <е:Body>
+                                <e:Envelope xmlns:e=""http://schemas.xmlsoap.org/soap/envelope/"">
+                                <e:Header/>
+                                <e:Body>
                                     <ns1:userFile xmlns:ns1=""http://pis.technologica.com/ws/"" xmlns:ns2=""http://pis.technologica.com/files/"">
                                     <ns1:user>
                                     {0}
@@ -23,8 +23,8 @@ namespace NHIFServices
                                     </ns1:file>
                                     <ns1:purpose>PHARM</ns1:purpose>
                                     </ns1:userFile>
-                                </е:Body>
-                            </е:Envelope>";
+                                </e:Body>
+                            </e:Envelope>";
 
         private readonly string _number;
         private readonly string _egn;

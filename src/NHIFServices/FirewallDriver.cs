@@ -80,14 +80,14 @@ namespace NHIFServices
             INetFwProfile profile = fwMgr.LocalPolicy.GetProfileByType(profileType);
 
             Type typeOpenPort = Type.GetTypeFromProgID("HNetCfg.FwOpenPort", false);
-            INetFwOpenPort portIter = (INetFwOpenPort)Activator.CreateInstance(typeOpenPort);
+            INetFwOpenPort openPort = (INetFwOpenPort)Activator.CreateInstance(typeOpenPort);
 
-            portIter.Port = Port;
-            portIter.Name = "FenreZoPisNHIFHelper";
-            portIter.Enabled = true;
+            openPort.Port = Port;
+            openPort.Name = "FenreZoPisNHIFHelper";
+            openPort.Enabled = true;
 
             INetFwOpenPorts portCollection = profile.GloballyOpenPorts;
-            portCollection.Add(portIter);
+            portCollection.Add(openPort);
         }
     }
 }

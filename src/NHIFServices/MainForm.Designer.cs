@@ -132,7 +132,7 @@ namespace NHIFServices
 			this.Text = "FenreZo Помощник за уеб-услуги НЗОК";
 			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
 			this.Load += new System.EventHandler(this.MainForm_Load);
-			this.Resize += new System.EventHandler(this.frmMain_Resize);
+			this.Resize += new System.EventHandler(this.MainForm_Resize);
 			this.statusStrip1.ResumeLayout(false);
 			this.statusStrip1.PerformLayout();
 			this.ResumeLayout(false);

@@ -63,7 +63,7 @@ namespace NHIFServices {
 			this.WindowState = FormWindowState.Minimized;
 		}
 
-		private void frmMain_Resize(object sender, EventArgs e) {
+		private void MainForm_Resize(object sender, EventArgs e) {
 			if (FormWindowState.Minimized == this.WindowState) {
 				this.notifyIcon.Visible = true;
 				notifyIcon.ShowBalloonTip(500);
@@ -210,18 +210,18 @@ namespace NHIFServices {
 
         private int EnterPin(SettingsModel model, BackgroundWorker worker, DoWorkEventArgs e)
         {
-            IntPtr bWhandle = IntPtr.Zero;
-            while (bWhandle == IntPtr.Zero)
+            IntPtr pinWindow = IntPtr.Zero;
+            while (pinWindow == IntPtr.Zero)
             {
                 Thread.Sleep(1000);
-                bWhandle = FindWindow(null, model.PINWindowTitle);
+                pinWindow = FindWindow(null, model.PINWindowTitle);
                 
             }
-            SetForegroundWindow(bWhandle);
+            SetForegroundWindow(pinWindow);
 
 
             IntPtr txtHandle = IntPtr.Zero;
-            txtHandle = FindWindowEx(bWhandle, IntPtr.Zero, "Edit", "");
+            txtHandle = FindWindowEx(pinWindow, IntPtr.Zero, "Edit", "");
 
             if (txtHandle != IntPtr.Zero){
 
@@ -234,10 +234,10 @@ namespace NHIFServices {
 
                 IntPtr btnSubmit = IntPtr.Zero;
 
-                btnSubmit = FindWindowEx(bWhandle, IntPtr.Zero, "Button", "Login");
+                btnSubmit = FindWindowEx(pinWindow, IntPtr.Zero, "Button", "Login");
                 if (btnSubmit == IntPtr.Zero)
                 {
-                    btnSubmit = FindWindowEx(bWhandle, IntPtr.Zero, "Button", "OK");
+                    btnSubmit = FindWindowEx(pinWindow, IntPtr.Zero, "Button", "OK");
                 }
 
                 if (btnSubmit != IntPtr.Zero){

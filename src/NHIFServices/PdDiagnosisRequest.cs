@@ -5,16 +5,16 @@ namespace NHIFServices
     public class PDDiagnosisRequest : PISRequest
     {
         private const string DIAGNOSIS_REQUEST = @"<?xml version=""1.0"" encoding=""UTF-8"" ?>
-                                <е:Envelope xmlns:е=""http://schemas.xmlsoap.org/soap/envelope/"">
-                                <е:Header/>
-                                <е:Body>
+                                <e:Envelope xmlns:e=""http://schemas.xmlsoap.org/soap/envelope/"">
+                                <e:Header/>
+                                <e:Body>
                                     <ns1:pdDiagnosisIn xmlns:ns1=""http://pis.technologica.com/ws/""> 
                                         <!-- egn, lnc, ehc, con, nra -->
                                         <ns1:egn>{0}</ns1:egn>
                                         <ns1:date>{1}</ns1:date>
                                     </ns1:pdDiagnosisIn>
-                                </е:Body>
-                            </е:Envelope>";
+                                </e:Body>
+                            </e:Envelope>";
         
         private readonly string _egn;
         private readonly string _date;

@@ -121,7 +121,7 @@ namespace NHIFServices
 
             System.Net.ServicePointManager.Expect100Continue = true;
             System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;            
-            System.Net.ServicePointManager.ServerCertificateValidationCallback += new RemoteCertificateValidationCallback(AcceptAllCertifications);
+            System.Net.ServicePointManager.ServerCertificateValidationCallback += new RemoteCertificateValidationCallback(ValidateServerCertificate);
             using (System.IO.Stream stm = webRequest.GetRequestStream())
             {
                 stm.Write(buf, 0, buf.Length);
@@ -129,9 +129,9 @@ namespace NHIFServices
                         
             using (HttpWebResponse resp = webRequest.GetResponse() as HttpWebResponse)
             {
-                System.IO.StreamReader Reader = new System.IO.StreamReader(resp.GetResponseStream());
-                result = Reader.ReadToEnd();
-                Reader.Close();
+                System.IO.StreamReader reader = new System.IO.StreamReader(resp.GetResponseStream());
+                result = reader.ReadToEnd();
+                reader.Close();
                 
             }
             doc.LoadXml(result);
@@ -139,7 +139,7 @@ namespace NHIFServices
             return doc;
         }
 
-        private static bool AcceptAllCertifications(object sender, X509Certificate certification, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        private static bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
             if (sslPolicyErrors == SslPolicyErrors.None)
             {

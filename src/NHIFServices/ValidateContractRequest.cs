@@ -5,9 +5,9 @@ namespace NHIFServices
     public class ValidateContractRequest : PISRequest
     {
         private const string VALIDATE_CONTRACT_REQUEST = @"<?xml version=""1.0"" encoding=""UTF-8"" ?>
-                        <е:Envelope xmlns:е=""http://schemas.xmlsoap.org/soap/envelope/"">
-                            <е:Header/>
-                            <е:Body>
+                        <e:Envelope xmlns:e=""http://schemas.xmlsoap.org/soap/envelope/"">
+                            <e:Header/>
+                            <e:Body>
                                 <ns1:vldContractIn xmlns:ns1=""http://pis.technologica.com/ws/""> 
                                     <!-- egn, lnc, ehc, con, nra . Незадължителен параметър. Да стои празно.-->
                                     <ns1:egn></ns1:egn>
@@ -19,8 +19,8 @@ namespace NHIFServices
                                     <!-- код на специалност  -->
                                     <ns1:specCode>{2}</ns1:specCode>
                                 </ns1:vldContractIn>
-                            </е:Body>
-                        </е:Envelope>";
+                            </e:Body>
+                        </e:Envelope>";
  
         private string _uin;
         private string _prac;

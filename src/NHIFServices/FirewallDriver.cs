@@ -47,8 +47,7 @@ namespace NHIFServices
 
             INetFwProfile profile = fwMgr.LocalPolicy.GetProfileByType(profileType);
 
-            bool bFwEnabled = profile.FirewallEnabled;
-            if (bFwEnabled == false)
+            if (!profile.FirewallEnabled)
             {
                 bOpen = true;
             }
@@ -69,7 +68,7 @@ namespace NHIFServices
                 }
             }
 
-            return (bOpen);
+            return bOpen;
         }
 
         public static void Open(int Port, NET_FW_PROFILE_TYPE_ profileType)

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 using System.Threading;
 using System.Runtime.InteropServices;
@@ -48,9 +47,6 @@ namespace NHIFServices {
 		[DllImport("User32.Dll", EntryPoint = "PostMessageA")]
 		private static extern bool PostMessage(IntPtr hWnd, uint msg, int wParam, int lParam);
 
-		[DllImport("user32.dll")]
-		private static extern byte VkKeyScan(char ch);
-
 		[DllImport("user32.dll", SetLastError = true)]
 		public static extern IntPtr FindWindowEx(IntPtr parentHandle, IntPtr childAfter, string className, string windowTitle);
 
@@ -81,7 +77,7 @@ namespace NHIFServices {
 		private void notifyIcon_MouseClick(object sender, MouseEventArgs e)
 		{
 			this.Show();
-			this.WindowState = System.Windows.Forms.FormWindowState.Normal;
+			this.WindowState = FormWindowState.Normal;
 			this.ShowInTaskbar = true;
 			notifyIcon.Visible = false;
 		}
@@ -100,7 +96,7 @@ namespace NHIFServices {
                 openFileDialog.RestoreDirectory = true;
 
 
-                if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                if (openFileDialog.ShowDialog() == DialogResult.OK)
                 {
                     lblFileName.Text = openFileDialog.FileName;
 
@@ -220,21 +216,18 @@ namespace NHIFServices {
             SetForegroundWindow(pinWindow);
 
 
-            IntPtr txtHandle = IntPtr.Zero;
-            txtHandle = FindWindowEx(pinWindow, IntPtr.Zero, "Edit", "");
+            IntPtr txtHandle = FindWindowEx(pinWindow, IntPtr.Zero, "Edit", "");
 
             if (txtHandle != IntPtr.Zero){
 
-                foreach (var c in model.PIN.AsEnumerable())
+                foreach (char c in model.PIN)
                 {
                     PostMessage(txtHandle, 0x0102, c, 0);
                 }
 
                 Thread.Sleep(1000);
 
-                IntPtr btnSubmit = IntPtr.Zero;
-
-                btnSubmit = FindWindowEx(pinWindow, IntPtr.Zero, "Button", "Login");
+                IntPtr btnSubmit = FindWindowEx(pinWindow, IntPtr.Zero, "Button", "Login");
                 if (btnSubmit == IntPtr.Zero)
                 {
                     btnSubmit = FindWindowEx(pinWindow, IntPtr.Zero, "Button", "OK");

@@ -1,5 +1,3 @@
-using NHIFServices;
-
 namespace NHIFServices {
     public class PDDiagnosisIn {
 

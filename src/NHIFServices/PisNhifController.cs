@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using System.Xml;
-using NHIFServices;
 
 namespace NHIFServices
 {

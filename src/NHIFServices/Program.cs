@@ -147,7 +147,7 @@ namespace NHIFServices
             string os = getOSInfo();
             if (os.StartsWith("9") || os.StartsWith("2000") || os.StartsWith("NT"))
             {
-                throw(new Exception("тази версия на Windows не се поддържа!"));
+                throw new Exception("тази версия на Windows не се поддържа!");
             }
             return os.StartsWith("XP");
 
@@ -280,11 +280,11 @@ namespace NHIFServices
                 Settings.Model.Test = opts.Test;
                 Settings.Model.PharmNumber = opts.PharmNumber;
                 Settings.Model.Port = opts.Port;
-                Settings.Model.AllowRemote = (opts.Remote == 0) ? false : true;
+                Settings.Model.AllowRemote = opts.Remote != 0;
                 
                 if (Settings.Model.AllowRemote && Settings.Model.Admin == 1)
                 {
-                    NHIFServices.FirewallDriver.EnsureFirewallIsOpen(Settings.Model.Port);
+                    FirewallDriver.EnsureFirewallIsOpen(Settings.Model.Port);
                 }
 
                 //Make sure there is only one running instance of this process
@@ -328,7 +328,7 @@ namespace NHIFServices
             }
             else
             {
-                System.Windows.Forms.MessageBox.Show(opts.GetUsage());
+                MessageBox.Show(opts.GetUsage());
             }
         }
 

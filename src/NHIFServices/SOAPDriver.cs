@@ -71,10 +71,8 @@ namespace NHIFServices
             catch (Exception ex)
             {
                 logger.Error("Грешка при достъп до частния ключ!", ex);
-                Exception error = new Exception("Не е намерен частният ключ на сертификата! Това може да се случи, ако подписът не в компютъра или работите през Remote Desktop!");
-                throw error;
+                throw new Exception("Не е намерен частният ключ на сертификата! Това може да се случи, ако подписът не в компютъра или работите през Remote Desktop!");
             }
-            signedXml.KeyInfo = keyInfo;
             KeyInfoX509Data keyInfoData = new KeyInfoX509Data(cert);
 
             keyInfo.AddClause(keyInfoData);
@@ -113,15 +111,12 @@ namespace NHIFServices
             webRequest.Timeout = 120000;
             webRequest.Headers.Add("SOAPAction", _pisRequest.SOAPAction);
             
-            StringBuilder bb = new StringBuilder();
-            bb.Append(xmlPayload);
-
-            byte[] buf = System.Text.Encoding.UTF8.GetBytes(bb.ToString());
+            byte[] buf = Encoding.UTF8.GetBytes(xmlPayload);
             webRequest.ContentLength = buf.Length;
 
-            System.Net.ServicePointManager.Expect100Continue = true;
-            System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;            
-            System.Net.ServicePointManager.ServerCertificateValidationCallback += new RemoteCertificateValidationCallback(ValidateServerCertificate);
+            ServicePointManager.Expect100Continue = true;
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;            
+            ServicePointManager.ServerCertificateValidationCallback += new RemoteCertificateValidationCallback(ValidateServerCertificate);
             using (System.IO.Stream stm = webRequest.GetRequestStream())
             {
                 stm.Write(buf, 0, buf.Length);

@@ -57,12 +57,11 @@ namespace NHIFServices.View
         DialogResult ShowUI(IWin32Window owner);
 
         /// <summary>
-        /// Held as a string, like EGN and PharmNumber, so any leading zeros are kept and no numeric
-        /// range applies; checking the value is left to whoever reads it. Unlike Port, Test and
-        /// Admin, which are ints, the shown code puts no format on it. Because it sits on the view
-        /// interface, every settings view must supply both a getter and a setter, so the presenter
-        /// can fill the field before ShowUI and read it back afterwards.
+        /// Gets or sets the eik.
         /// </summary>
+        /// <value>
+        /// The eik.
+        /// </value>
         string EIK { get; set; }
 
         /// <summary>
